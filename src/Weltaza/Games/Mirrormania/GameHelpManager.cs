@@ -148,6 +148,7 @@ public class GameHelpManager : MonoBehaviour
                 nextPosition2 = originalPlayer.transform.position + new Vector3(directionVector.x, -directionVector.y, directionVector.z);
 
 				isGameStarted = true;
+				previousDirection = currentDirection;
 
 				// Stopping by name stops every instance started below, so any input cancels the
 				// idle replay on demo pages 1 to 4.

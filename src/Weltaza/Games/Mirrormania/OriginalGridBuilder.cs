@@ -131,6 +131,7 @@ namespace Weltaza.Games.Mirrormania
 
 	    void BuildGrid()
 	    {
+	        gridManager = gridRoot.GetComponent<GridManager>();
 	        // The map is built from the grid's shape, so the grid has to exist before CreateMap is
 	        // called.
 	        originalGrid = CreateGrid();
@@ -192,6 +193,7 @@ namespace Weltaza.Games.Mirrormania
 	        // Shrinks every cell's game object to 0.2 of its scale on x and y, apart from the map
 	        // spacing.
 	        cell.gameObject.transform.ScaleByXY(.2f);
+	        gridManager.grid[point] = (CustomCell)cell;
 	    }
 
 	    #endregion
