@@ -381,8 +381,8 @@ public static class LevelManager{
 		}
 		cellPos = new Vector3 ();
 		
-		// Only case 5 writes start and end here, and this overwrites the values set by
-		// GenerateHelpPattern. The other cases leave the endpoints as they were.
+		// Only case 5 writes start and end here. The Help scene runs this before GenerateHelpPattern,
+		// whose endpoints then stand. The other cases leave the endpoints as they were.
 		switch(helpPatNo){
 			case 1:
 				current = new GridPoint2(0,-1);
