@@ -50,7 +50,6 @@ namespace UnityEngine
 				components.Add(c);
 			if (c is MonoBehaviour b && inScene)
 			{
-				b.started = false;
 				Host.behaviours.Add(b);
 				if (activeInHierarchy)
 					Host.Call(b, "Awake");

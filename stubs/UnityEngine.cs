@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp(t, 0, 1); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public override string ToString() => $"({x:F2}, {y:F2})";
 	}
 
 	public record struct Vector3(float x, float y, float z)
