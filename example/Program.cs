@@ -4,8 +4,6 @@ using System;
 using UnityEngine;
 
 string scene = args.Length > 0 ? args[0] : "Level";
-// As the main menu's Help button would.
-ApplicationModel.isLaunchingHelp = scene == "Help";
 Application.logMessageReceived += (message, stackTrace, type) =>
 {
 	if (type == LogType.Error)

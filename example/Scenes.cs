@@ -18,8 +18,10 @@ public static class Scenes
 	static List<GameObject> buttons = new List<GameObject>();
 	static int loads, loadFrame;
 
+	// Opens a scene from the start; opening Help sets isLaunchingHelp, as the main menu's Help button would.
 	public static void Load(string name)
 	{
+		ApplicationModel.isLaunchingHelp = name == "Help";
 		Host.sceneLoader = Build;
 		Host.LoadScene(name);
 	}

@@ -38,7 +38,6 @@ public class GameTests : IDisposable
 
 	static void Load(string scene)
 	{
-		ApplicationModel.isLaunchingHelp = scene == "Help";
 		Scenes.Load(scene);
 		Host.Frame();
 	}
