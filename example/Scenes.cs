@@ -79,7 +79,7 @@ public static class Scenes
 		manager.assetUpdateEventName = "OnAssetUpdate";
 		manager.timeCollectText = UI<Text>("TimeCollectText");
 		manager.timeCollectPS = Host.Prefab("TimeCollectPS");
-		manager.moveSpeed = .02f;
+		manager.moveSpeed = 1;
 		new GameObject("Overlay").AddComponent<OverlayTouchResponse>();
 	}
 
@@ -102,7 +102,7 @@ public static class Scenes
 		help.gridGameObject = help.mirroredGridObj = mirrored;
 		help.originalGridObj = original;
 		help.originalPlayer = twin;
-		help.moveSpeed = .02f;
+		help.moveSpeed = 1;
 		help.joyStickMain = UI<Image>("JoystickBase");
 		help.joyStickMain.gameObject.AddComponent<SimpleJoystick>();
 		help.joyStick = UI<Image>("JoystickKnob");

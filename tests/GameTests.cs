@@ -281,6 +281,30 @@ public class GameTests : IDisposable
 		Assert.True(ApplicationModel.isDemoRunning);
 	}
 
+	// With the scripts' own moveSpeed, a short push along the line's first step, then let go, comes to rest.
+	[Fact]
+	public void PlayersLetGoComeToRest()
+	{
+		ApplicationModel.isDemoRunning = false;
+		Load("Help");
+		Scenes.player.GetComponent<GameHelpManager>().moveSpeed = 5;
+		AssertComesToRest(Scenes.player, Twin);
+		Load("Level");
+		Scenes.player.GetComponent<PlayerManager>().moveSpeed = 5;
+		AssertComesToRest(Scenes.player);
+	}
+
+	static void AssertComesToRest(params GameObject[] bodies)
+	{
+		var step = LevelManager.linePoints2D[1] - LevelManager.linePoints2D[0];
+		Scenes.Command($"stick {.2f * step.X} {-.2f * step.Y} 2");
+		Scenes.Command("wait 100");
+		var before = bodies.Select(body => body.transform.position).ToList();
+		Host.Frame();
+		for (int i = 0; i < bodies.Length; i++)
+			AssertNear(before[i], bodies[i].transform.position, .001f);
+	}
+
 	[Fact]
 	public void HelpPageFiveEndsWithTheFinalTextsAndPlayStartsALevel()
 	{

@@ -412,11 +412,11 @@ public class GameHelpManager : MonoBehaviour
 	{
 		if (!ApplicationModel.isDemoRunning && isGameStarted)
 		{ 
-			// Velocity is set so that the body covers moveSpeed times the remaining offset in one
-			// physics step. Inside FixedUpdate, Time.deltaTime returns the fixed step. For
-			// example, an offset of 0.1 with moveSpeed 5 and a 0.02 s step gives 25 units/s.
-			rigidbody2D1.velocity = moveSpeed * (nextPosition1 - transform.position) / Time.deltaTime;
-			rigidbody2D2.velocity = moveSpeed * (nextPosition2 - originalPlayer.transform.position) / Time.deltaTime;
+			// Velocity is moveSpeed times the remaining offset, so each physics step closes a share
+			// of it and the body settles once the stick is let go. For example, an offset of 0.1
+			// with moveSpeed 5 gives 0.5 units/s.
+			rigidbody2D1.velocity = moveSpeed * (nextPosition1 - transform.position);
+			rigidbody2D2.velocity = moveSpeed * (nextPosition2 - originalPlayer.transform.position);
 		}
 		else if (isHelpStarted)
 		{

@@ -155,10 +155,9 @@ namespace Weltaza.Games.Mirrormania
         {
             if (isGameStarted)
             {
-                // Sets the velocity so the body covers the gap to nextPosition, scaled by
-                // moveSpeed, within one physics step. It reads Time.deltaTime, which holds the
-                // fixed step while FixedUpdate is running.
-                rigidBody.velocity = moveSpeed * (nextPosition - transform.position) / Time.deltaTime;
+                // Sets the velocity to the gap to nextPosition scaled by moveSpeed, so each physics
+                // step closes a share of the gap and the body settles once the stick is let go.
+                rigidBody.velocity = moveSpeed * (nextPosition - transform.position);
             }
         }
 
