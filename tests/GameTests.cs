@@ -193,11 +193,17 @@ public class GameTests : IDisposable
 	[Fact]
 	public void APushThatTheStartCellRefusesLeavesThePlayer()
 	{
-		Load("Level");
+		// The medium line from (2, 0) starts NorthWest, so NorthEast is neither its way nor the opposite.
+		do
+		{
+			ApplicationModel.lastLevelToughNess = 1;
+			ApplicationModel.lastGameLeftTime = 2;
+			Load("Level");
+		} while (LevelManager.start != new GridPoint2(2, 0));
 		var cell = Cell("GridRoot", LevelManager.start);
-		int refused = Enumerable.Range(0, 8).First(d => !cell.isNeighbour(d) && !cell.isNeighbour(Math.Abs(4 - d)) && !cell.isNeighbour((4 + d) % 8));
 		var before = Scenes.player.transform.position;
-		Scenes.Command($"stick {Math.Cos(refused * Math.PI / 4):F3} {-Math.Sin(refused * Math.PI / 4):F3} 30");
+		foreach (int refused in Enumerable.Range(0, 8).Where(d => !cell.isNeighbour(d) && !cell.isNeighbour((4 + d) % 8)))
+			Scenes.Command($"stick {Math.Cos(refused * Math.PI / 4):F3} {-Math.Sin(refused * Math.PI / 4):F3} 30");
 		Assert.Equal(before, Scenes.player.transform.position);
 		Assert.Equal(0, Count("SendMessage OnAssetUpdate(0) has no receiver"));
 	}

@@ -133,10 +133,9 @@ namespace Weltaza.Games.Mirrormania
                 Debug.Log("Player Update: exitDirection " + exitDirection);
 
                 // While on a cell, a move is allowed toward a neighbour in this direction, or in
-                // one of the two indices that differ from it by 4. Math.Abs(4 - d) equals d + 4
-                // only for d of 0, so for other d it names a different direction than (4 + d) % 8.
+                // the opposite one, d - 4 or (4 + d) % 8; a negative index names no neighbour.
                 if ((currentcell.isNeighbour(currentDirection) || 
-                    currentcell.isNeighbour(Math.Abs(4 - currentDirection)) || 
+                    currentcell.isNeighbour(currentDirection - 4) || 
                     currentcell.isNeighbour((4 + currentDirection)%8)) && isTouchingCell)
                 {
                     nextPosition = transform.position + directionVector;
