@@ -275,6 +275,8 @@ public class GameTests : IDisposable
 		var player = Scenes.player;
 		var start = player.transform.position;
 		var twinStart = Twin.transform.position;
+		Scenes.Command("stick -1 0 10");
+		Assert.Equal(start, player.transform.position);
 		Scenes.Command("stick 0 -1 10");
 		float moved = player.transform.position.y - start.y;
 		Assert.True(moved > .1f);

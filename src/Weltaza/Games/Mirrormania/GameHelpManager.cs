@@ -530,10 +530,10 @@ public class GameHelpManager : MonoBehaviour
     {
 
         // An absolute difference of 4 means opposite directions in the 8-way order, for example
-        // East 0 and West 4.
+        // East 0 and West 4. Before the first move there is no previous direction to reverse.
         int difference = Math.Abs(currentDirection - previousDirection);
         
-		if (difference == 4)
+		if (difference == 4 && isGameStarted)
         {           
             return true;
         }
