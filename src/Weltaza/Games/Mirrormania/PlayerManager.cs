@@ -88,7 +88,7 @@ namespace Weltaza.Games.Mirrormania
             mirroredGrid = mirroredGridBuilder.Grid;
             mirroredMap = mirroredGridBuilder.GridMap;
 
-            GridPoint2 startPoint = LevelManager.start;
+            GridPoint2 startPoint = start = LevelManager.start;
 
             // Places the player a quarter of the way from the start cell toward the second line
             // point, one unit toward the camera on z. Example: a start at (0,0) and a next point
