@@ -478,7 +478,7 @@ public class GameHelpManager : MonoBehaviour
 			playerMovement = Movement.SouthEast;
 		}
 		
-		// Returns the enum position (0 to 7), which matches the case numbers in setMovementVector.
+		// Returns the enum position (0 to 7), which matches the cases in setMovementVector.
 		return Array.IndexOf(Enum.GetValues(typeof(Movement)), playerMovement);
     }
 
@@ -491,35 +491,35 @@ public class GameHelpManager : MonoBehaviour
 			
 			switch (currentDirection)
 			{
-			case 0:				
+			case (int)Movement.East:				
 				end = start + RectPoint.East;
 				tempDirection = Vector3.Project(directionVector, new Vector2(1,0));
 				break;
-			case 1:
+			case (int)Movement.NorthEast:
 				end = start + RectPoint.NorthEast;
 				tempDirection = Vector3.Project(directionVector, new Vector2(1,1));
 				break;
-			case 2:
+			case (int)Movement.North:
 				end = start + RectPoint.North;
 				tempDirection =  Vector3.Project(directionVector, new Vector2(0,1));
 				break;
-			case 3:
+			case (int)Movement.NorthWest:
 				end = start + RectPoint.NorthWest;
 				tempDirection = Vector3.Project(directionVector, new Vector2(-1,1));
 				break;
-			case 4:
+			case (int)Movement.West:
 				end = start + RectPoint.West;
 				tempDirection =  Vector3.Project(directionVector, new Vector2(-1,0));
 				break;
-			case 5:
+			case (int)Movement.SouthWest:
 				end = start + RectPoint.SouthWest;
 				tempDirection = Vector3.Project(directionVector, new Vector2(-1,-1));
 				break;
-			case 6:
+			case (int)Movement.South:
 				end = start + RectPoint.South;
 				tempDirection = Vector3.Project(directionVector, new Vector2(0,-1));
 				break;
-			case 7:   
+			case (int)Movement.SouthEast:   
 				end = start + RectPoint.SouthEast;
 				tempDirection = Vector3.Project(directionVector, new Vector2(1,-1));
 				break;

@@ -421,28 +421,28 @@ namespace Weltaza.Games.Mirrormania
                 {
                     switch (i)
                     {
-                        case 0:
+                        case (int)Movement.East:
                             minStart1 = start + RectPoint.East;
                             break;
-                        case 1:
+                        case (int)Movement.NorthEast:
                             minStart1 = start + RectPoint.NorthEast;
                             break;
-                        case 2:
+                        case (int)Movement.North:
                             minStart1 = start + RectPoint.North;
                             break;
-                        case 3:
+                        case (int)Movement.NorthWest:
                             minStart1 = start + RectPoint.NorthWest;
                             break;
-                        case 4:
+                        case (int)Movement.West:
                             minStart1 = start + RectPoint.West;
                             break;
-                        case 5:
+                        case (int)Movement.SouthWest:
                             minStart1 = start + RectPoint.SouthWest;
                             break;
-                        case 6:
+                        case (int)Movement.South:
                             minStart1 = start + RectPoint.South;
                             break;
-                        case 7:
+                        case (int)Movement.SouthEast:
                             minStart1 = start + RectPoint.SouthEast;
                             break;
                     }
