@@ -88,16 +88,16 @@ namespace Weltaza.Games.Mirrormania
             mirroredGrid = mirroredGridBuilder.Grid;
             mirroredMap = mirroredGridBuilder.GridMap;
 
-            GridPoint2 startPoint = start = LevelManager.start;
+            start = LevelManager.start;
 
             // Places the player a quarter of the way from the start cell toward the second line
             // point, one unit toward the camera on z. Example: a start at (0,0) and a next point
             // at (1,0) puts the player at (0.25, 0, -1).
             transform.position = new Vector3(0, 0, -1) + 
 
-                mirroredMap.GridToWorld(startPoint) - (mirroredMap.GridToWorld(startPoint) - mirroredMap.GridToWorld(LevelManager.linePoints2D[1])) / 4;
+                mirroredMap.GridToWorld(start) - (mirroredMap.GridToWorld(start) - mirroredMap.GridToWorld(LevelManager.linePoints2D[1])) / 4;
 
-            currentcell = gridManager.grid[startPoint];
+            currentcell = gridManager.grid[start];
 
             isGameStarted = false;
         }
@@ -239,12 +239,11 @@ namespace Weltaza.Games.Mirrormania
         {
             (timeCollectText.GetComponent<RectTransform>()).position = currentPos;
 
-            var timeCollectTAnim1 = timeCollectText.DOFade(1.0f, .2f);
-            yield return timeCollectTAnim1.WaitForCompletion();
+            yield return timeCollectText.DOFade(1.0f, .2f).WaitForCompletion();
 
             (timeCollectText.GetComponent<RectTransform>()).DOMoveY(currentPos.y +.6f, .5f);
 
-            var timeCollectTAnim2 = timeCollectText.DOFade(0.0f, .5f);
+            timeCollectText.DOFade(0.0f, .5f);
 
             yield return null;
         }
