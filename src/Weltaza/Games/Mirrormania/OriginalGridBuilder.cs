@@ -154,9 +154,7 @@ namespace Weltaza.Games.Mirrormania
             // of 0 to 2.
             grid = ExplicitShape.Translate(grid, new GridPoint2(0, -(dims.Y - 1))); // change the x and Y parallelogram
 
-	        var result = new Grid2<SpriteCell>(grid);
-
-	        return result;
+	        return new Grid2<SpriteCell>(grid);
 	    }
 
 	    GridMap<GridPoint2> CreateMap(IExplicitShape<GridPoint2> grid)
@@ -179,9 +177,7 @@ namespace Weltaza.Games.Mirrormania
 
 	        var anchoredTransform = Map.AnchorPivotInRect(mapTransform, grid, p => scale, horizontalAnchorPivot, verticalAnchorPivot);
 
-	        var result = new GridMap<GridPoint2>(anchoredTransform, toPoint);
-		
-	        return result;
+	        return new GridMap<GridPoint2>(anchoredTransform, toPoint);
 		
         }
 
